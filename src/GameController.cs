@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// Spawns the level and the bike, and tracks lives, score, checkpoints, rewards and the result
 /// dialogs for one run.
 /// </summary>
-public class GameController : MonoBehaviour
+public class GameController : MonoBehaviour, OvertakeListener
 {
     /// <summary>
     /// Static fields survive scene reloads, so CRASH_COUNT keeps counting across checkpoint
@@ -179,6 +179,9 @@ public class GameController : MonoBehaviour
 
         playerBodyTrigger = motorcycleController.transform.FindChild("body/body_trigger").GetComponent<BodyTrigger>();
         playerBodyTrigger.gameController = this;
+
+        Camera.main.GetComponent<SmoothFollow>().target = levelIndicatorsController.player;
+        motorcycleController.GetComponent<Overtaker>().overtakeListener = this;
     }
 
 
@@ -299,6 +302,11 @@ public class GameController : MonoBehaviour
     public void BackFlipDone()
     {
         score.backFlipsCount++;
+    }
+
+    public void OnOvertakeDone(float speed)
+    {
+        score.overtakesCount++;
     }
 
     private void PauseGame()
