@@ -180,7 +180,7 @@ public class GameController : MonoBehaviour, OvertakeListener
         playerBodyTrigger = motorcycleController.transform.FindChild("body/body_trigger").GetComponent<BodyTrigger>();
         playerBodyTrigger.gameController = this;
 
-        Camera.main.GetComponent<SmoothFollow>().target = levelIndicatorsController.player;
+        Camera.main.GetComponent<SmoothFollow>().target = motorcycleController.COM();
         motorcycleController.GetComponent<Overtaker>().overtakeListener = this;
     }
 
