@@ -367,10 +367,9 @@ public class GameController : MonoBehaviour, OvertakeListener
 
     IEnumerator DisplayLevelCompletedMenu()
     {
-        // IsGameRunning is still true during this wait, so the level timer keeps counting through
-        // it.
-        yield return new WaitForSeconds(2.0f);
+        // The level timer stops at the finish line, not after the wait.
         IsGameRunning = false;
+        yield return new WaitForSeconds(2.0f);
         LevelCompleted();
     }
 

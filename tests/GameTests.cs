@@ -124,13 +124,13 @@ public class GameTests
     [Fact]
     public void J9_FinishShowsResultsAndSaves()
     {
-        Do(Coin + 1, Finish, "run 1.9");
+        Do("run 1", Coin + 1, Finish, "run 1.9");
         Assert.False(Game.dialogLevelCompleted.activeSelf);
         Do("run 0.2");
         Assert.True(Game.dialogLevelCompleted.activeSelf && Game.highscoreMark.activeSelf);
         Assert.Equal("TOTAL: $450", Game.lblTotalScore.text);
         Assert.Equal(450, PrefsHelper.GetMoney());
-        Assert.Equal(2, PrefsHelper.GetLevelTime(0));
+        Assert.Equal(1, PrefsHelper.GetLevelTime(0));
         Assert.Equal((1, 1), (PlayerPrefs.GetInt("level_stars_0"), PlayerPrefs.GetInt("level_unlocked_1")));
     }
 
@@ -202,7 +202,7 @@ public class GameTests
     public void SlowerFinishKeepsTheBestTime()
     {
         PrefsHelper.SetLevelTime(0, 1);
-        Do(Finish, "run 2.1");
+        Do("run 1.5", Finish, "run 2.1");
         Assert.Equal(1, PrefsHelper.GetLevelTime(0));
         Assert.False(Game.highscoreMark.activeSelf);
     }
