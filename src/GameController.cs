@@ -361,15 +361,16 @@ public class GameController : MonoBehaviour, OvertakeListener
 
     public void OnLevelCompleted()
     {
+        // The level timer stops at the finish line, not after the wait below.
+        IsGameRunning = false;
         motorcycleController.PlayCrowdCheering();
         StartCoroutine(DisplayLevelCompletedMenu());
     }
 
     IEnumerator DisplayLevelCompletedMenu()
     {
-        // The level timer stops at the finish line, not after the wait.
-        IsGameRunning = false;
         yield return new WaitForSeconds(2.0f);
+        IsGameRunning = false;
         LevelCompleted();
     }
 
