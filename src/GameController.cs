@@ -281,7 +281,7 @@ public class GameController : MonoBehaviour, OvertakeListener
 
     private void Restart()
     {
-        SceneManager.LoadScene(SceneManager.GetActiveScene().name, LoadSceneMode.Single);;
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name, LoadSceneMode.Single);
     }
 
     public void OnJumpClicked()
@@ -402,7 +402,7 @@ public class GameController : MonoBehaviour, OvertakeListener
     public void OnRestartClicked()
     {
         CRASH_COUNT = 0;
-        SceneManager.LoadScene(SceneManager.GetActiveScene().name, LoadSceneMode.Single);;
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name, LoadSceneMode.Single);
     }
 
     public void OnContinueFromCheckpointClicked()
@@ -436,7 +436,7 @@ public class GameController : MonoBehaviour, OvertakeListener
         }
         LevelSelector.SELECTED_LEVEL++;
         CRASH_COUNT = 0;
-        SceneManager.LoadScene(SceneManager.GetActiveScene().name, LoadSceneMode.Single);;
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name, LoadSceneMode.Single);
     }
 
 
