@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using System.Collections;
 using UnityEngine.SceneManagement;
@@ -237,8 +236,7 @@ public class GameController : MonoBehaviour, OvertakeListener
             return;
         }
         IsLevelFailed = false;
-        String livesCountStr = livesCount < 0 ? "" + 0 : "" + livesCount;
-        lblLivesCount.text = "" + livesCountStr;
+        lblLivesCount.text = livesCount < 0 ? "" + 0 : "" + livesCount;
         // Destroy is deferred to the end of the frame, so the old bike is still referenced below.
         Destroy(motorcycleController.gameObject);
 
