@@ -6,7 +6,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A test a job (J1..J16 in the design), then the rules they rest on.
+/// A test a job, then the rules they rest on.
 /// </summary>
 public class GameTests
 {
@@ -37,7 +37,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J1_StartSpawnsLevelBikeAndMarkers()
+    public void StartSpawnsLevelBikeAndMarkers()
     {
         Assert.Equal("3", Game.lblLivesCount.text);
         Assert.Equal("L1", Game.levelLabel.text);
@@ -47,7 +47,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J2_ThrottleRidesAndJumpLifts()
+    public void ThrottleRidesAndJumpLifts()
     {
         Do("axis Vertical 1", "run 1", "send GameController OnJumpClicked", "run 1");
         Assert.Equal(40, Bike.position.x, 0);
@@ -55,7 +55,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J3_TimerAndSliderFollowTheRun()
+    public void TimerAndSliderFollowTheRun()
     {
         Do("run 60", "axis Vertical 1", "run 1");
         Assert.Equal("01:01", Game.lblLevelTime.text);
@@ -63,7 +63,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J4_CoinIsPickedAndCounted()
+    public void CoinIsPickedAndCounted()
     {
         GameObject coin = GameObject.Find(Level + "coins/coin1");
         Do(Coin + 1);
@@ -73,7 +73,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J5_FullTurnsCountBackAndFrontFlips()
+    public void FullTurnsCountBackAndFrontFlips()
     {
         Do("axis Horizontal -1", "run 2.2");
         Assert.Equal((1, 0), (Score.backFlipsCount, Score.frontFlipsCount));
@@ -82,7 +82,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J6_CheckpointRecordsPositionAndScoreCopy()
+    public void CheckpointRecordsPositionAndScoreCopy()
     {
         Do(Coin + 1, Pass);
         Assert.Equal(100, Checkpoint.GetLastPosition().x);
@@ -91,7 +91,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_CrashRespawnsOnceAtCheckpointWithItsScore()
+    public void CrashRespawnsOnceAtCheckpointWithItsScore()
     {
         Do(Coin + 1, Pass, Coin + 2, Crash, Crash, "run 2.9");
         Assert.Equal("3", Game.lblLivesCount.text);
@@ -104,7 +104,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J7_J8_FourthCrashFailsAndPaidContinueCostsMoreEachTime()
+    public void FourthCrashFailsAndPaidContinueCostsMoreEachTime()
     {
         PrefsHelper.AddMoney(250);
         for (int i = 0; i < 4; i++)
@@ -122,7 +122,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J9_FinishShowsResultsAndSaves()
+    public void FinishShowsResultsAndSaves()
     {
         Do("run 1", Coin + 1, Finish, "run 1.9");
         Assert.False(Game.dialogLevelCompleted.activeSelf);
@@ -135,7 +135,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J10_PauseStopsTimeAndResumeGoesOn()
+    public void PauseStopsTimeAndResumeGoesOn()
     {
         Do("run 1", "send GameController OnPauseClicked", "run 1");
         Assert.True(Game.dialogLevelPaused.activeSelf);
@@ -145,7 +145,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J11_RestartNextLevelAndMenu()
+    public void RestartNextLevelAndMenu()
     {
         Do(Crash, "run 3.1", "send GameController OnRestartClicked", "run 0.02");
         Assert.Equal(0, GameController.CRASH_COUNT);
@@ -158,21 +158,21 @@ public class GameTests
     }
 
     [Fact]
-    public void J12_CameraFollowsTheRespawnedBike()
+    public void CameraFollowsTheRespawnedBike()
     {
         Do(Pass, Crash, "run 5");
         Assert.InRange(Camera.main.transform.position.x, 98, 102);
     }
 
     [Fact]
-    public void J13_CoinsSpin()
+    public void CoinsSpin()
     {
         Do("run 1");
         Assert.Equal(60, GameObject.Find(Level + "coins/coin1").transform.eulerAngles.y, 1);
     }
 
     [Fact]
-    public void J14_RearWheelSnapsThePlank()
+    public void RearWheelSnapsThePlank()
     {
         GameObject plank = GameObject.Find(Level + "plank");
         Do("run 0.1", "leave " + Level + "plank Bike(Clone)/rear_wheel");
@@ -182,7 +182,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J15_AnimationEventsHideTheMessage()
+    public void AnimationEventsHideTheMessage()
     {
         GameObject message = Game.dialogLblMessage.gameObject;
         message.SetActive(true);
@@ -192,7 +192,7 @@ public class GameTests
     }
 
     [Fact]
-    public void J16_FastOvertakeCountsOnce()
+    public void FastOvertakeCountsOnce()
     {
         Do("axis Vertical 1", "run 3");
         Assert.Equal(1, Score.overtakesCount);
